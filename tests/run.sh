@@ -2,17 +2,24 @@
 # End-to-end cases of the launcher under Mono, run inside xvfb-run; dialogs are answered with xdotool.
 cd "$(dirname "$0")/.." || exit 1
 dotnet build src -nologo -v q || exit 1
-tmp=$(mktemp -d); out=src/bin/Debug/net48; stub=stubs/Internet_UpdateOrgin/bin/Debug/net48/Internet_UpdateOrgin.exe
-for v in 3.0.0.0 1.0.0.0 1.0; do dotnet build stubs/Internet_UpdateOrgin -nologo -v q -p:FileVersion=$v -o $tmp/$v > /dev/null || exit 1; done
+tmp=$(mktemp -d); trap "rm -rf $tmp" EXIT; out=src/bin/Debug/net48; stub=stubs/Internet_UpdateOrgin/bin/Debug/net48/Internet_UpdateOrgin.exe
+for v in 3.0.0.0 1.0.0.0 1.0; do dotnet build stubs/Internet_UpdateOrgin -nologo -v q -p:FileVersion=$v -p:IntermediateOutputPath=$tmp/obj$v/ -o $tmp/$v > /dev/null || exit 1; done
 passed=0; failed=0
 check() { if eval "$2"; then passed=$((passed+1)); else failed=$((failed+1)); echo "FAIL: $1"; cat $d/out; fi; }
 # A fresh folder with a copy of the launcher and its own registry holding Release $1.
 setup() {
-    d=$(mktemp -d -p $tmp); cp $out/* $d/; mkdir -p $d/tmp "$d/reg/LocalMachine/software/microsoft/net framework setup/ndp/v4/full"
+    d=$(mktemp -d -p $tmp); cp $out/InterntUpdateFather.exe* $d/; mkdir -p $d/tmp "$d/reg/LocalMachine/software/microsoft/net framework setup/ndp/v4/full"
     echo "<values><value name=\"Release\" type=\"int\">$1</value></values>" > "$d/reg/LocalMachine/software/microsoft/net framework setup/ndp/v4/full/values.xml"
 }
 start() { (cd $d && MONO_REGISTRY_PATH=$d/reg TMPDIR=$d/tmp timeout 60 mono InterntUpdateFather.exe "$@" 2>&1; echo "exit $?") | cat > $d/out & job=$!; }
-click() { w=$(timeout 60 xdotool search --sync --name "^$1\$" | head -1); xdotool mousemove --window $w 10 10 click 1; }
+# Clicks the dialog button named $1 until it is gone (a click that comes too early is lost).
+click() {
+    timeout 60 xdotool search --sync --onlyvisible --name "^$1\$" > /dev/null
+    for i in 1 2 3 4 5; do
+        w=$(xdotool search --onlyvisible --name "^$1\$" | head -1); [ -z "$w" ] && return
+        xdotool mousemove --window $w 10 10 click 1; sleep 1
+    done
+}
 # A copy of sleep under a process name the launcher looks for; killed() holds when the launcher ended it.
 running() { mkdir -p $d/run; cp /bin/sleep $d/run/$1; $d/run/$1 60 & pid=$!; }
 killed() { kill $pid 2> /dev/null; { wait $pid; } 2> /dev/null; [ $? = 137 ]; }
