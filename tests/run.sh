@@ -12,9 +12,9 @@ setup() {
     echo "<values><value name=\"Release\" type=\"int\">$1</value></values>" > "$d/reg/LocalMachine/software/microsoft/net framework setup/ndp/v4/full/values.xml"
 }
 start() { (cd $d && MONO_REGISTRY_PATH=$d/reg TMPDIR=$d/tmp timeout 60 mono InterntUpdateFather.exe "$@" 2>&1; echo "exit $?") | cat > $d/out & job=$!; }
-# Clicks the dialog button named $1 until it is gone (a click that comes too early is lost).
+# Clicks the dialog button named $1 until it is gone (a click that comes too early is lost); fails if it never shows.
 click() {
-    timeout 60 xdotool search --sync --onlyvisible --name "^$1\$" > /dev/null
+    timeout 60 xdotool search --sync --onlyvisible --name "^$1\$" > /dev/null || return 1
     for i in 1 2 3 4 5; do
         w=$(xdotool search --onlyvisible --name "^$1\$" | head -1); [ -z "$w" ] && return
         xdotool mousemove --window $w 10 10 click 1; sleep 1
@@ -46,11 +46,11 @@ sed -i "s#https://downloads.example/[^\"]*#http://127.0.0.1:8461/ndp.exe#" $d/In
 check "Yes downloads and starts the installer" 'cmp -s $d/tmp/ndp.exe $d/www/ndp.exe && grep -q "3.0.0.0 args:" $d/out && ! grep -q "2.0.0.0" $d/out'
 
 setup 394253; cp $stub $d/; sed -i "s#https://downloads.example/[^\"]*#http://127.0.0.1:1/ndp.exe#" $d/InterntUpdateFather.exe.config
-start; click Yes; click OK; wait $job
-check "a failed download shows the error and ends" 'grep -qx "exit 0" $d/out && ! grep -q "args:" $d/out'
+start; click Yes && click OK; shown=$?; wait $job
+check "a failed download shows the error and ends" '[ $shown = 0 ] && grep -qx "exit 0" $d/out && ! grep -q "args:" $d/out'
 
-setup 461808; cp $tmp/1.0/Internet_UpdateOrgin.exe $d/; start; click OK; wait $job
-check "a two-part version shows the error and still starts" 'grep -q "1.0 args:" $d/out'
+setup 461808; cp $tmp/1.0/Internet_UpdateOrgin.exe $d/; start; click OK; shown=$?; wait $job
+check "a two-part version shows the error and still starts" '[ $shown = 0 ] && grep -q "1.0 args:" $d/out'
 
 echo "$passed passed, $failed failed"
 [ $failed = 0 ]
