@@ -6,8 +6,10 @@ tmp=$(mktemp -d); trap "rm -rf $tmp" EXIT; out=src/bin/Debug/net48; stub=stubs/I
 for v in 3.0.0.0 1.0.0.0 1.0; do dotnet build stubs/Internet_UpdateOrgin -nologo -v q -p:FileVersion=$v -p:IntermediateOutputPath=$tmp/obj$v/ -o $tmp/$v > /dev/null || exit 1; done
 passed=0; failed=0
 check() { if eval "$2"; then passed=$((passed+1)); else failed=$((failed+1)); echo "FAIL: $1"; cat $d/out; fi; }
-# A fresh folder with a copy of the launcher and its own registry holding Release $1.
+# A fresh folder with a copy of the launcher and its own registry holding Release $1, once the last case's
+# processes are gone (under Mono one that exits while the launcher lists processes ends its kill loop).
 setup() {
+    while pgrep -f "$tmp/" > /dev/null; do sleep 0.2; done
     d=$(mktemp -d -p $tmp); cp $out/InterntUpdateFather.exe* $d/; mkdir -p $d/tmp "$d/reg/LocalMachine/software/microsoft/net framework setup/ndp/v4/full"
     echo "<values><value name=\"Release\" type=\"int\">$1</value></values>" > "$d/reg/LocalMachine/software/microsoft/net framework setup/ndp/v4/full/values.xml"
 }
