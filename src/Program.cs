@@ -39,7 +39,7 @@ namespace InterntUpdateFather
                               MessageBoxButtons.YesNo, MessageBoxIcon.Error, MessageBoxDefaultButton.Button1, MessageBoxOptions.RightAlign);
                 // Only the Yes answer runs the download form and ends the launcher. Any other
                 // answer opens the page in the browser and falls through to start the main
-                // program.
+                // program, if it is there.
                 if (dr != DialogResult.Yes)
                 {
                     Process.Start("https://downloads.example/مرکزدانلود");
@@ -88,15 +88,16 @@ namespace InterntUpdateFather
                     //اگر خطایی در بازبیس وجود داشت ادامه برنامه تا اجرای اپلیکیشن اصلی
                 }
             }
-            // Arguments are joined with single spaces and no quoting before being passed on to the
+            // Arguments are quoted and joined with single spaces before being passed on to the
             // main program.
             string sa = "";
             if (apps != null && apps.Length > 0)
                 foreach (string s in apps)
-                    sa += s + " ";
+                    sa += "\"" + s + "\" ";
             Process process = new Process();
             process.StartInfo = new ProcessStartInfo(origionPath, sa);
-            process.Start();
+            if (File.Exists(origionPath))
+                process.Start();
         }
 
         private static void KillApp()
@@ -108,6 +109,7 @@ namespace InterntUpdateFather
                     if (p.ProcessName.StartsWith("Internet_UpdateOrgin") && Process.GetCurrentProcess().Id != p.Id)
                     {
                         p.Kill();
+                        p.WaitForExit();
                     }
                 }
             }
@@ -115,24 +117,14 @@ namespace InterntUpdateFather
             { }
         }
 
-        private static int cvti(string ver)
+        private static Version cvti(string ver)
         {
             #region آماده سازی عدد ورژن
             string[] Vs = ver.Split(".".ToCharArray());
-            string a = Vs[0] + Vs[1] + Vs[2];
+            string a = Vs[0] + "." + Vs[1] + "." + Vs[2];
             if (Vs.Length == 4)
-                a += Vs[3];
-            if (a.Length == 4)
-                return Int32.Parse(a);
-            else if (a.Length == 1)
-                a = a + "000";
-            else if (a.Length == 2)
-                a = a + "00";
-            else if (a.Length == 3)
-                a = a + "0";
-            else if (a.Length > 4)
-                a = a.Substring(0, 4);
-            return Int32.Parse(a);
+                a += "." + Vs[3];
+            return new Version(a);
             #endregion
 
         }

@@ -3,7 +3,7 @@
 cd "$(dirname "$0")/.." || exit 1
 dotnet build src -nologo -v q || exit 1
 tmp=$(mktemp -d); trap "rm -rf $tmp" EXIT; out=src/bin/Debug/net48; stub=stubs/Internet_UpdateOrgin/bin/Debug/net48/Internet_UpdateOrgin.exe
-for v in 3.0.0.0 1.0.0.0 1.0; do dotnet build stubs/Internet_UpdateOrgin -nologo -v q -p:FileVersion=$v -p:IntermediateOutputPath=$tmp/obj$v/ -o $tmp/$v > /dev/null || exit 1; done
+for v in 10.0.0.0 1.0.0.0 1.0; do dotnet build stubs/Internet_UpdateOrgin -nologo -v q -p:FileVersion=$v -p:IntermediateOutputPath=$tmp/obj$v/ -o $tmp/$v > /dev/null || exit 1; done
 passed=0; failed=0
 check() { if eval "$2"; then passed=$((passed+1)); else failed=$((failed+1)); echo "FAIL: $1"; cat $d/out; fi; }
 # A fresh folder with a copy of the launcher and its own registry holding Release $1, once the last case's
@@ -32,20 +32,23 @@ check "writes and starts the main program" 'cmp -s $d/Internet_UpdateOrgin.exe $
 setup 461808; cp $tmp/1.0.0.0/Internet_UpdateOrgin.exe $d/; running Internet_UpdateOrgin; start a; wait $job
 check "replaces an older main program" 'cmp -s $d/Internet_UpdateOrgin.exe $stub && killed && grep -q "2.0.0.0 args: a" $d/out'
 
-setup 461808; cp $tmp/3.0.0.0/Internet_UpdateOrgin.exe $d/; start; wait $job
-check "keeps a newer main program" 'cmp -s $d/Internet_UpdateOrgin.exe $tmp/3.0.0.0/Internet_UpdateOrgin.exe && [ ! -e $d/Internet_UpdateTmp.exe ] && grep -q "3.0.0.0 args:" $d/out'
+setup 461808; cp $tmp/10.0.0.0/Internet_UpdateOrgin.exe $d/; start; wait $job
+check "keeps a newer main program" 'cmp -s $d/Internet_UpdateOrgin.exe $tmp/10.0.0.0/Internet_UpdateOrgin.exe && [ ! -e $d/Internet_UpdateTmp.exe ] && grep -q "10.0.0.0 args:" $d/out'
 
 setup 461808; running InterntUpdateFather; start; wait $job
 check "ends another copy of the launcher" 'killed && grep -q "2.0.0.0 args:" $d/out'
 
-setup 394253; cp $stub $d/; mkdir -p $d/https:/downloads.example; printf '#!/bin/sh\necho browser\n' > $d/https:/downloads.example/مرکزدانلود
-chmod +x $d/https:/downloads.example/*; start; click No; wait $job
+# A browser stand-in at the download page's address, where Mono's Process.Start looks for it.
+browser() { mkdir -p $d/https:/downloads.example; printf '#!/bin/sh\necho browser\n' > $d/https:/downloads.example/مرکزدانلود; chmod +x $d/https:/downloads.example/*; }
+setup 394253; cp $stub $d/; browser; start; click No; wait $job
 check "No opens the download page and starts the main program" 'grep -qx browser $d/out && grep -q "2.0.0.0 args:" $d/out'
+setup 394253; browser; start; click No; wait $job
+check "No with no main program yet opens the page and ends" 'grep -qx browser $d/out && grep -qx "exit 0" $d/out'
 
-setup 394253; cp $stub $d/; mkdir $d/www; cp $tmp/3.0.0.0/Internet_UpdateOrgin.exe $d/www/ndp.exe
+setup 394253; cp $stub $d/; mkdir $d/www; cp $tmp/10.0.0.0/Internet_UpdateOrgin.exe $d/www/ndp.exe
 python3 -m http.server 8461 --bind 127.0.0.1 -d $d/www > /dev/null 2>&1 & server=$!; sleep 1
 sed -i "s#https://downloads.example/[^\"]*#http://127.0.0.1:8461/ndp.exe#" $d/InterntUpdateFather.exe.config; start; click Yes; wait $job; kill $server
-check "Yes downloads and starts the installer" 'cmp -s $d/tmp/ndp.exe $d/www/ndp.exe && grep -q "3.0.0.0 args:" $d/out && ! grep -q "2.0.0.0" $d/out'
+check "Yes downloads and starts the installer" 'cmp -s $d/tmp/ndp.exe $d/www/ndp.exe && grep -q "10.0.0.0 args:" $d/out && ! grep -q "2.0.0.0" $d/out'
 
 setup 394253; cp $stub $d/; sed -i "s#https://downloads.example/[^\"]*#http://127.0.0.1:1/ndp.exe#" $d/InterntUpdateFather.exe.config
 start; click Yes && click OK; shown=$?; wait $job
