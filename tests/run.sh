@@ -25,8 +25,8 @@ click() {
 # A copy of sleep under a process name the launcher looks for; killed() holds when the launcher ended it.
 running() { mkdir -p $d/run; cp /bin/sleep $d/run/$1; $d/run/$1 60 & pid=$!; }
 killed() { kill $pid 2> /dev/null; { wait $pid; } 2> /dev/null; [ $? = 137 ]; }
-# Under Mono a process that exits while the launcher lists processes (the kernel's own workers come and go
-# too) ends its kill loop, so a case that checks a kill gets up to three tries.
+# Under Mono any process that exits while the launcher lists processes ends its kill loop, so a case that
+# checks a kill gets up to three tries.
 tries() { for i in 1 2 3; do eval "$1"; killed && return; done; false; }
 
 setup 394254; start one two; wait $job
