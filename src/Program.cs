@@ -13,7 +13,7 @@ namespace InterntUpdateFather
         /// The main entry point for the application.
         /// </summary>
         [STAThread]
-        static void Main(string[] apps)
+        static void Main(string[] args)
         {
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
@@ -91,8 +91,8 @@ namespace InterntUpdateFather
             // Arguments are quoted and joined with single spaces before being passed on to the
             // main program.
             string sa = "";
-            if (apps != null && apps.Length > 0)
-                foreach (string s in apps)
+            if (args != null && args.Length > 0)
+                foreach (string s in args)
                     sa += "\"" + s + "\" ";
             Process process = new Process();
             process.StartInfo = new ProcessStartInfo(origionPath, sa);
