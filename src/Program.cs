@@ -65,7 +65,7 @@ namespace InterntUpdateFather
                         FileVersionInfo fvi2 = FileVersionInfo.GetVersionInfo(Path.Combine(Application.StartupPath, "Internet_UpdateTmp.exe"));
                         // The embedded copy replaces the one on disk only when its version number
                         // is higher. An equal or lower version leaves the existing file alone.
-                        if (cvti(fvi1.FileVersion) < cvti(fvi2.FileVersion))
+                        if (ParseVersion(fvi1.FileVersion) < ParseVersion(fvi2.FileVersion))
                         {
                             // A running executable cannot be deleted on Windows, so running copies
                             // of the main program are stopped before the delete and move.
@@ -117,14 +117,14 @@ namespace InterntUpdateFather
             { }
         }
 
-        private static Version cvti(string ver)
+        private static Version ParseVersion(string ver)
         {
             #region آماده سازی عدد ورژن
-            string[] Vs = ver.Split(".".ToCharArray());
-            string a = Vs[0] + "." + Vs[1] + "." + Vs[2];
-            if (Vs.Length == 4)
-                a += "." + Vs[3];
-            return new Version(a);
+            string[] parts = ver.Split(".".ToCharArray());
+            string version = parts[0] + "." + parts[1] + "." + parts[2];
+            if (parts.Length == 4)
+                version += "." + parts[3];
+            return new Version(version);
             #endregion
 
         }
