@@ -59,13 +59,13 @@ namespace InterntUpdateFather
                         File.WriteAllBytes(origionPath, Properties.Resources.Internet_UpdateOrgin);
                     else
                     {
-                        FileVersionInfo fvi1 = FileVersionInfo.GetVersionInfo(origionPath);
+                        FileVersionInfo installedVersion = FileVersionInfo.GetVersionInfo(origionPath);
                         File.WriteAllBytes(Path.Combine(Application.StartupPath, "Internet_UpdateTmp.exe"), Properties.Resources.Internet_UpdateOrgin);
                         System.Threading.Thread.Sleep(1000);
-                        FileVersionInfo fvi2 = FileVersionInfo.GetVersionInfo(Path.Combine(Application.StartupPath, "Internet_UpdateTmp.exe"));
+                        FileVersionInfo embeddedVersion = FileVersionInfo.GetVersionInfo(Path.Combine(Application.StartupPath, "Internet_UpdateTmp.exe"));
                         // The embedded copy replaces the one on disk only when its version number
                         // is higher. An equal or lower version leaves the existing file alone.
-                        if (ParseVersion(fvi1.FileVersion) < ParseVersion(fvi2.FileVersion))
+                        if (ParseVersion(installedVersion.FileVersion) < ParseVersion(embeddedVersion.FileVersion))
                         {
                             // A running executable cannot be deleted on Windows, so running copies
                             // of the main program are stopped before the delete and move.
