@@ -90,12 +90,12 @@ namespace InterntUpdateFather
             }
             // Arguments are quoted and joined with single spaces before being passed on to the
             // main program.
-            string sa = "";
+            string arguments = "";
             if (args != null && args.Length > 0)
                 foreach (string s in args)
-                    sa += "\"" + s + "\" ";
+                    arguments += "\"" + s + "\" ";
             Process process = new Process();
-            process.StartInfo = new ProcessStartInfo(origionPath, sa);
+            process.StartInfo = new ProcessStartInfo(origionPath, arguments);
             if (File.Exists(origionPath))
                 process.Start();
         }
